@@ -686,9 +686,8 @@ public class ControllerGame : MonoBehaviour {
 						if(firedCount>=ITEMS_TO_FIND){
 							isPaused = true;
 							Invoke("Complete",1);
-							return;
 						}
-						
+						return;
 					}
 				}
 			}

@@ -13,6 +13,8 @@ public class ControllerHintButton : MonoBehaviour {
 	
 	public tk2dTextMesh hintShadow;
 	
+	public ControllerGame controller;
+	
 	/// <summary>
 	/// Indexes pipki from 7 down to 0, so the array needs at least 8 entries.
 	/// </summary>
@@ -34,6 +36,27 @@ public class ControllerHintButton : MonoBehaviour {
 	}
 	
 	private float usedTime;
+	
+	/// <summary>
+	/// While cooling down, says when the next hint comes; otherwise shows an object of the panel
+	/// that was not hinted yet by scaling it up, and starts the cooldown.
+	/// </summary>
+	void OnClick(){
+		if(!isEnable){
+			ShowDialog();
+			return;
+		}
+		HiddenObject ho = controller.OnClickHint1();
+		if(ho==null)return;
+		Vector3 s = ho.transform.localScale;
+		TweenScale ts = ho.gameObject.AddComponent<TweenScale>();
+		ts.from = new Vector3(s.x*2,s.y*2,1);
+		ts.to = s;
+		ts.duration = 3;
+		ts.Play(true);
+		controller.UseHint();
+		Use();
+	}
 	
 	public void Use(){
 		if(isEnable){
