@@ -45,10 +45,10 @@ public class Host {
 	/// <summary>The controller's slots, as a tap on the bottom panel finds them.</summary>
 	public HiddenObject[] Slots() => (HiddenObject[])typeof(ControllerGame).GetField("targetObjects", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
 
-	/// <summary>NGUI's OnClick reaches an object only where its collider is enabled; the frame then
-	/// runs on.</summary>
+	/// <summary>NGUI's OnClick reaches an object of the loaded scene only where its collider is
+	/// enabled; the frame then runs on.</summary>
 	static void Tap(GameObject g) {
-		if (g.collider.enabled) g.SendMessage("OnClick");
+		if (Engine.objects.Contains(g) && g.collider.enabled) g.SendMessage("OnClick");
 		Engine.Run(0);
 	}
 
