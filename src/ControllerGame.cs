@@ -201,7 +201,7 @@ public class ControllerGame : MonoBehaviour {
 		
 		// Difficulty is capped at 10, so the default count is 10 to 20 items, e.g. difficulty 3
 		// gives 13.
-		int diff = Mathf.Min( Game.current.GetDifficulty((level.levelNo)),10);
+		int diff = Mathf.Min( Game.current.GetDifficulty(level.levelNo),10);
 		
 		ITEMS_TO_FIND += diff;
 		
@@ -278,35 +278,35 @@ public class ControllerGame : MonoBehaviour {
 		// sprites.
 		float z=-10;
 		while (line != null) {
-			string[] datas = line.Split(new char[]{' '});
-			if(datas!=null){
-				float px = Mathf.Max( (float)(Convert.ToDouble(datas[1])),0)*0.5f;
+			string[] fields = line.Split(new char[]{' '});
+			if(fields!=null){
+				float px = Mathf.Max( (float)Convert.ToDouble(fields[1]),0)*0.5f;
 				if(level.side==2){
 					px = CAMERA_WIDTH - px;
 				}
-				float py =-Mathf.Max( (float)(Convert.ToDouble(datas[2])),0)*0.5f;
+				float py =-Mathf.Max( (float)Convert.ToDouble(fields[2]),0)*0.5f;
 				// A name with an underscore is scenery; any other name is a findable object whose
 				// name must parse as a 16-bit integer.
-				bool hidden = !datas[0].Contains("_");
+				bool hidden = !fields[0].Contains("_");
 
 				GameObject obj = (GameObject) Object.Instantiate(hidden?hiddenObjectPrefab:staticObjectPrefab);
-				obj.name = datas[0]+" ("+px+";"+py+") "+(hidden?"h":"s");
+				obj.name = fields[0]+" ("+px+";"+py+") "+(hidden?"h":"s");
 				obj.transform.parent = parent;
 				
 				string s = string.Empty+ level.index;
 				// The optional fourth field picks the sprite folder; without it the level index is
 				// used.
-				if(datas.Length>3 && datas[3]!=null && datas[3].Length>0){
-					s = datas[3];
+				if(fields.Length>3 && fields[3]!=null && fields[3].Length>0){
+					s = fields[3];
 				}
 				tk2dSprite sprite = obj.GetComponent<tk2dSprite>();
 				
 				
 				if(Constants.GL_VERSION>1 && level.mode == 5 && shaderDiffuse!=null){
-					Utils.LoadWithNormals(sprite, "Level_"+level.levelNo+"/" +s+"/"+ datas[0]);
+					Utils.LoadWithNormals(sprite, "Level_"+level.levelNo+"/" +s+"/"+ fields[0]);
 					Utils.SetShader(sprite,shaderDiffuse,diffuseColor);
 				}else{
-					Utils.Load(sprite, "Level_"+level.levelNo+"/" +s+"/"+ datas[0]);
+					Utils.Load(sprite, "Level_"+level.levelNo+"/" +s+"/"+ fields[0]);
 				}
 				
 				sprite.scale = new Vector3(CAMERA_WIDTH/PSD_WIDTH,CAMERA_HEIGHT/PSD_HEIGHT,1);
@@ -330,8 +330,8 @@ public class ControllerGame : MonoBehaviour {
 					float h = Mathf.Max(b.size.y,60);
 					
 					HiddenObjectData data = new HiddenObjectData();
-					data.index = Convert.ToInt16(datas[0]);
-					data.name = datas[0];
+					data.index = Convert.ToInt16(fields[0]);
+					data.name = fields[0];
 					data.rect = new Rect(dx-w/2,dy-h/2,w,h);			
 					data.ho = ho;
 					
@@ -354,11 +354,11 @@ public class ControllerGame : MonoBehaviour {
 		reader =new StringReader(assetText.text);
 		line = reader.ReadLine();
 		while (line != null) {
-			string[] datas = line.Split(new char[]{' '});
+			string[] fields = line.Split(new char[]{' '});
 
-			if(datas!=null && datas.Length>0 && line.Length>0){
-				int index = Convert.ToInt16(datas[0]);
-				string t = line.Substring(datas[0].Length+1);
+			if(fields!=null && fields.Length>0 && line.Length>0){
+				int index = Convert.ToInt16(fields[0]);
+				string t = line.Substring(fields[0].Length+1);
 				string text = Texts.Get(t).ToLower();
 				
 				this.datas[index].text = text;
