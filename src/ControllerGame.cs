@@ -371,20 +371,20 @@ public class ControllerGame : MonoBehaviour {
 		// The quest subject, if present among the objects, is always among the items to find,
 		// whatever the shuffle.
 		if(quest!=null){
-			HiddenObject hoo=null;
+			HiddenObject questObject=null;
 			
 			foreach(HiddenObject ho in allObjects){
 				
 				if(ho.data.index == quest.subject){	
-					hoo = ho;
+					questObject = ho;
 				}
 				
 			}
-			if(hoo!=null){
-				hoo.isQuestObject = true;
+			if(questObject!=null){
+				questObject.isQuestObject = true;
 
-				allObjects.Remove(hoo);
-				objectsToFind.Add(hoo);
+				allObjects.Remove(questObject);
+				objectsToFind.Add(questObject);
 			}
 		}
 		
@@ -407,13 +407,13 @@ public class ControllerGame : MonoBehaviour {
 		// Picture modes 1, 2 and 5 show 5 slots; text modes 3 and 4 show 6 in a two-row grid.
 		targetObjects = new HiddenObject[(level.mode == 1 || level.mode == 2 || level.mode == 5)?5:6];
 		for(int i=0;i<Mathf.Min(  (level.mode == 1 || level.mode == 2  || level.mode == 5)?5:6,ITEMS_TO_FIND);i++){
-			HiddenObject hoo = objectsToFind[0];
+			HiddenObject ho = objectsToFind[0];
 			
-			objectsToFind.Remove(hoo);
-			HiddenObjectData data = hoo.data;
+			objectsToFind.Remove(ho);
+			HiddenObjectData data = ho.data;
 			// Links the data back to the scene object before the panel copy takes over the data,
 			// so clicks and hints reach the object in the scene.
-			data.ho = hoo;
+			data.ho = ho;
 			
 			
 			GameObject obj = (GameObject) Object.Instantiate(hiddenObjectModePrefab);
@@ -422,7 +422,7 @@ public class ControllerGame : MonoBehaviour {
 			
 			
 			if(Constants.DEBUG_SELECT)obj.collider.enabled = true;
-			hoo =obj.GetComponent<HiddenObject>();
+			ho =obj.GetComponent<HiddenObject>();
 			
 			if(level.mode == 1 || level.mode == 2 ||  level.mode == 5){
 				tk2dSprite sprite = obj.GetComponent<tk2dSprite>();
@@ -437,7 +437,7 @@ public class ControllerGame : MonoBehaviour {
 				obj.transform.localPosition = new Vector3(i*itemDX,targetY125,-1.0f);
 				
 			}else{
-				hoo.SetText(data.text,level.mode == 4);
+				ho.SetText(data.text,level.mode == 4);
 				
 				float dx = 0;
 				float dy = 0;
@@ -453,10 +453,10 @@ public class ControllerGame : MonoBehaviour {
 				obj.transform.localPosition = new Vector3(dx,dy,-1.0f);
 				
 			}
-			hoo.data = data;
-			hoo.controller = this;
-			if(showNumbers) hoo.ShowNumbers(data.name);
-			targetObjects[i] = hoo;
+			ho.data = data;
+			ho.controller = this;
+			if(showNumbers) ho.ShowNumbers(data.name);
+			targetObjects[i] = ho;
 		}
 		
 		
