@@ -74,10 +74,10 @@ public class ControllerHintButton : MonoBehaviour {
 		dialogVisible = true;
 		
 		// Remaining wait based on a 62-second cooldown, never shown as less than 1 second.
-		int m = (int)Mathf.Max((62f-(Settings.CurrentSystemTime() - usedTime)),1);
+		int seconds = (int)Mathf.Max(62f-(Settings.CurrentSystemTime() - usedTime),1);
 		
-		hintText.text= "Hint will be available in "+m +" seconds";
-		hintShadow.text= "Hint will be available in "+m +" seconds";
+		hintText.text= "Hint will be available in "+seconds +" seconds";
+		hintShadow.text= "Hint will be available in "+seconds +" seconds";
 		hintText.Commit();
 		hintShadow.Commit();
 		
