@@ -119,7 +119,7 @@ public class ControllerGame : MonoBehaviour {
 	/// </summary>
 	private int taxesCount=5;
 	
-	int firedCount = 0;
+	int foundCount = 0;
 	
 	int touchesCount = 0;
 	
@@ -567,20 +567,20 @@ public class ControllerGame : MonoBehaviour {
 					
 					touchesCount=0;
 					
-					firedCount++;
+					foundCount++;
 					progressor.gameObject.SetActive(true);
-					progressor.SetProgress(firedCount,ITEMS_TO_FIND);
+					progressor.SetProgress(foundCount,ITEMS_TO_FIND);
 					
 					// The quest item always gets the prize effect; items 1 to 9 also get it, but
 					// only the first time they are found on this level.
 					if(data.index == questIndex){
 						SoundManager.PlayWins();
-						GameObject kill = (GameObject) Object.Instantiate(prizeObjectPrefab);
+						GameObject prize = (GameObject) Object.Instantiate(prizeObjectPrefab);
 						
-						kill.transform.parent = parent;
+						prize.transform.parent = parent;
 						Vector3 v= data.ho.transform.localPosition;
 						v.z-=targetY125;
-						kill.transform.localPosition = v;
+						prize.transform.localPosition = v;
 						
 						if(data.index>=1 && data.index<=9 && !Game.current.Finded(level.levelNo,data.index-1)){
 							Game.current.Find(level.levelNo,data.index-1);
@@ -590,12 +590,12 @@ public class ControllerGame : MonoBehaviour {
 					}else if(data.index>=1 && data.index<=9 && !Game.current.Finded(level.levelNo,data.index-1)){
 						
 						SoundManager.PlayWins();
-						GameObject kill = (GameObject) Object.Instantiate(prizeObjectPrefab);
+						GameObject prize = (GameObject) Object.Instantiate(prizeObjectPrefab);
 						
-						kill.transform.parent = parent;
+						prize.transform.parent = parent;
 						Vector3 v= data.ho.transform.localPosition;
 						v.z-=targetY125;
-						kill.transform.localPosition = v;
+						prize.transform.localPosition = v;
 					
 						Game.current.Find(level.levelNo,data.index-1);
 					}
@@ -683,7 +683,7 @@ public class ControllerGame : MonoBehaviour {
 						
 						// The round ends only when no items are left in the queue and the found
 						// count reaches the target; pausing here also stops the timer and input.
-						if(firedCount>=ITEMS_TO_FIND){
+						if(foundCount>=ITEMS_TO_FIND){
 							isPaused = true;
 							Invoke("Complete",1);
 						}
@@ -848,9 +848,9 @@ public class ControllerGame : MonoBehaviour {
 					
 				
 				
-				firedCount++;
+				foundCount++;
 				progressor.gameObject.SetActive(true);
-				progressor.SetProgress(firedCount,ITEMS_TO_FIND);
+				progressor.SetProgress(foundCount,ITEMS_TO_FIND);
 				
 				
 				targetObjects[i] = null;
@@ -925,7 +925,7 @@ public class ControllerGame : MonoBehaviour {
 			}
 		}
 		
-		if(firedCount>=ITEMS_TO_FIND){
+		if(foundCount>=ITEMS_TO_FIND){
 			isPaused = true;
 			Invoke("Complete",1);
 			
